@@ -489,7 +489,7 @@ namespace Nova.Correct.Saturability
             int m = 0;
             int n = 0;
 
-            int roiWidth = targetRect.right - targetRect.left;
+            int roiWidth = targetRect.right - targetRect.left + 1;
             int roiLength = targetRect.bottom - targetRect.top;
 
             int temporary;
