@@ -83,7 +83,7 @@ namespace Nova.Correct.Saturability
 
             imagingArea = imagingArea * LEDTotal / LEDInterval;
 
-            double imagingAreaMultiple = imagingArea / region;
+            double imagingAreaMultiple = (double)imagingArea / region;
 
             double multiple = 0;
 

@@ -137,13 +137,15 @@ namespace Nova.Correct.Saturability.Tests
         }
 
         [Theory]
-        [InlineData(5, 20)]
-        [InlineData(20, 40)]
-        [InlineData(50, 60)]
-        public void IntervalSpeculateTotalSaturabilityPercentageClampsMultipleToOneThroughThree(int imagingArea, int expected)
+        [InlineData(5, 10, 20)]
+        [InlineData(15, 10, 30)]
+        [InlineData(20, 10, 40)]
+        [InlineData(50, 10, 60)]
+        [InlineData(5, 0, 60)]
+        public void IntervalSpeculateTotalSaturabilityPercentageClampsMultipleToOneThroughThree(int imagingArea, int bottom, int expected)
         {
-            //区域10×10，成像面积乘以LEDTotal / LEDInterval = 10
-            Assert.Equal(expected, _analyzer.IntervalSpeculateTotalSaturabilityPercentage(Corners(0, 0, 10, 10), 1, imagingArea, 10, 20));
+            //区域10×bottom，成像面积乘以LEDTotal / LEDInterval = 10
+            Assert.Equal(expected, _analyzer.IntervalSpeculateTotalSaturabilityPercentage(Corners(0, 0, 10, bottom), 1, imagingArea, 10, 20));
         }
 
         [Fact]
