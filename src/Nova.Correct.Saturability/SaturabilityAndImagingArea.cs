@@ -239,9 +239,9 @@ namespace Nova.Correct.Saturability
                 return ASType.AS_FALSE_GETMEANVALUE;
             }
 
-            bool getOverexposurePointQuantityPara = getOverexposurePointQuantity(imageDataRegion, maxGrayScale, out overexposurePointQuantity);
+            bool getOverexposurePointQuantityPara = GetOverexposurePointQuantity(imageDataRegion, maxGrayScale, out overexposurePointQuantity);
 
-            bool calculateSaturabilityValuePara = CalculateSaturabilityValue(mLED, nLED, maxGrayScale, saturabilityValue, overexposurePointQuantity, out saturabilityPercentage);
+            bool calculateSaturabilityPercentagePara = CalculateSaturabilityPercentage(mLED, nLED, maxGrayScale, saturabilityValue, overexposurePointQuantity, out saturabilityPercentage);
 
             return ASType.AS_SUCCESS;
         }
@@ -410,7 +410,7 @@ namespace Nova.Correct.Saturability
         {
             int overexposurePointQuantity = 0;
 
-            getOverexposurePointQuantity(imageDataRegion, maxGrayScale, out overexposurePointQuantity);
+            GetOverexposurePointQuantity(imageDataRegion, maxGrayScale, out overexposurePointQuantity);
 
             int multiple = overexposurePointQuantity / (mLED * nLED);
 
@@ -492,7 +492,7 @@ namespace Nova.Correct.Saturability
             int roiWidth = targetRect.right - targetRect.left + 1;
             int roiLength = targetRect.bottom - targetRect.top;
 
-            int temporary;
+            int pixelIndex;
 
             if (currentColor == LEDColorType.LED_COLOR_COUNT)
             {
@@ -503,8 +503,8 @@ namespace Nova.Correct.Saturability
             {
                 m = k / roiWidth;
                 n = k - roiWidth * m;
-                temporary = (m + targetRect.top) * nImageWidth + (n + targetRect.left);
-                imageDataRegion[k] = imageDataBuffer[3 * temporary + (int)currentColor];
+                pixelIndex = (m + targetRect.top) * nImageWidth + (n + targetRect.left);
+                imageDataRegion[k] = imageDataBuffer[3 * pixelIndex + (int)currentColor];
             }
             return true;
         }
@@ -556,7 +556,7 @@ namespace Nova.Correct.Saturability
         /// <param name="imageDataRegion">饱和度算法所需的颜色区域，ushort[]形式</param>
         /// <param name="maxGrayScale">图像中最大灰度值</param>
         /// <param name="overexposurePointQuantity">过曝点的个数</param>
-        private bool getOverexposurePointQuantity(ushort[] imageDataRegion, int maxGrayScale, out int overexposurePointQuantity)
+        private bool GetOverexposurePointQuantity(ushort[] imageDataRegion, int maxGrayScale, out int overexposurePointQuantity)
         {
             overexposurePointQuantity = 0;
 
@@ -579,7 +579,7 @@ namespace Nova.Correct.Saturability
         /// <param name="saturabilityValue">饱和度值</param>
         /// <param name="overexposurePointQuantity">过曝点的个数</param>
         /// <param name="saturabilityPercentage">饱和度百分比</param>
-        private bool CalculateSaturabilityValue(int mLED, int nLED, int maxGrayScale, int saturabilityValue, int overexposurePointQuantity, out int saturabilityPercentage)
+        private bool CalculateSaturabilityPercentage(int mLED, int nLED, int maxGrayScale, int saturabilityValue, int overexposurePointQuantity, out int saturabilityPercentage)
         {
             saturabilityPercentage = 0;
 
