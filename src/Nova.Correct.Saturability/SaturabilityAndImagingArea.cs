@@ -50,11 +50,11 @@ namespace Nova.Correct.Saturability
 
             if (saturabilityPercentage1 > saturabilityPercentage2)
             {
-                result = ((double)(saturabilityPercentage1 - saturabilityPercentage2)) / ((double)saturabilityPercentage1);
+                result = (double)(saturabilityPercentage1 - saturabilityPercentage2) / saturabilityPercentage1;
             }
             else
             {
-                result = ((double)(saturabilityPercentage2 - saturabilityPercentage1)) / ((double)saturabilityPercentage1);
+                result = (double)(saturabilityPercentage2 - saturabilityPercentage1) / saturabilityPercentage1;
             }
 
             if (result > 0.5)
@@ -74,8 +74,6 @@ namespace Nova.Correct.Saturability
         /// <returns>将获取与设备行间隔所对应的饱和度比例，与传入参数saturabilityPercentageInterval有关</returns>
         public int IntervalSpeculateTotalSaturabilityPercentage(Point[] targetPoint, int LEDInterval, int imagingArea, int LEDTotal, int saturabilityPercentageInterval)
         {
-            int saturabilityPercentageTotal = 0;
-
             Rect targetRect;
             Point2Rect(targetPoint, out targetRect);
 
@@ -100,9 +98,7 @@ namespace Nova.Correct.Saturability
                 multiple = 3;
             }
 
-            saturabilityPercentageTotal = (int)(multiple * saturabilityPercentageInterval);
-
-            return saturabilityPercentageTotal;
+            return (int)(multiple * saturabilityPercentageInterval);
         }
         /// <summary>
         /// 由Green饱和度百分比得到Red饱和度百分比
@@ -111,11 +107,7 @@ namespace Nova.Correct.Saturability
         /// <returns>Red饱和度百分比值</returns>
         public int GreenToRedSaturabilityPercentage(int saturabilityPercentageG)
         {
-            int saturabilityPercentageR = 0;
-
-            saturabilityPercentageR = (int)(0.4 * saturabilityPercentageG);
-
-            return saturabilityPercentageR;
+            return (int)(0.4 * saturabilityPercentageG);
         }
         /// <summary>
         /// 由Green饱和度百分比得到Blue饱和度百分比
@@ -124,11 +116,7 @@ namespace Nova.Correct.Saturability
         /// <returns>Blue饱和度百分比值</returns>
         public int GreenToBlueSaturabilityPercentage(int saturabilityPercentageG)
         {
-            int saturabilityPercentageB = 0;
-
-            saturabilityPercentageB = (int)(0.85 * saturabilityPercentageG);
-
-            return saturabilityPercentageB;
+            return (int)(0.85 * saturabilityPercentageG);
         }
         /// <summary>
         /// 饱和度算法的顶层接口
@@ -490,7 +478,6 @@ namespace Nova.Correct.Saturability
             int n = 0;
 
             int roiWidth = targetRect.right - targetRect.left + 1;
-            int roiLength = targetRect.bottom - targetRect.top;
 
             int pixelIndex;
 
@@ -583,12 +570,10 @@ namespace Nova.Correct.Saturability
         {
             saturabilityPercentage = 0;
 
-            double temporary = 0;
-
-            temporary = 100 * saturabilityValue / maxGrayScale;
+            double temporary = 100 * saturabilityValue / maxGrayScale;
 
             temporary += 10 * overexposurePointQuantity / (mLED * nLED);
-            saturabilityPercentage = (int)(temporary);
+            saturabilityPercentage = (int)temporary;
 
             return true;
         }
@@ -626,10 +611,7 @@ namespace Nova.Correct.Saturability
         /// <param name="num">大于阈值的像素个数</param>
         private int GetImagingArea(int mLED, int nLED, int num)
         {
-            int imagingArea = 0;
-
-            imagingArea = num / (mLED * nLED);
-            return imagingArea;
+            return num / (mLED * nLED);
         }
         #endregion
         #endregion
